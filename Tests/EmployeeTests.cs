@@ -56,5 +56,16 @@ namespace Tests
             Assert.Equal(new[] { "Dino", "Cleo", "Bea" }, page.ConvertAll(e => e.Name));
             Assert.Equal(5, total);
         }
+
+        [Fact]
+        public void GetAllEmployee_WrapsFailedCallInDALException_AndKeepsTotal()
+        {
+            int total = -1;
+            DALException ex = Assert.Throws<DALException>(() => new EmployeeBLL().GetAllEmployee(0, 3, "Bogus", ref total));
+            Assert.Contains("127.0.0.1,14331", ex.ConnectingString);
+            Assert.Equal("TestApp_spGetAllEmployee", ex.StoredProcedureName);
+            Assert.Equal("GetAllEmployee", ex.Source);
+            Assert.Equal(-1, total);
+        }
     }
 }

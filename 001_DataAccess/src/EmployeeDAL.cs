@@ -26,6 +26,7 @@ namespace DataAccess
             // our database connection and database command objects
             IDbConnection conn = null;
             IDbCommand cmd = null;
+            string connectionString = null;
 
             // create a DataSet to hold the records
             DataSet empDataSet = new DataSet();
@@ -39,6 +40,8 @@ namespace DataAccess
                 // create connection; it is disposed when the block ends
                 using (conn = DataObjectFactory.CreateConnectionObject())
                 {
+                    // kept for the catch: a disposed connection reports an empty string
+                    connectionString = conn.ConnectionString;
                     // create command; it is disposed when the block ends
                     using (cmd = DataObjectFactory.CreateStoredProcedureCommand(conn,
                         "TestApp_spGetAllEmployee"))
@@ -80,7 +83,7 @@ namespace DataAccess
                 DALException dalex = new DALException();
                 // Record the connection string and procedure name so a handler can tell which call
                 // failed.
-                dalex.ConnectingString = conn.ConnectionString;
+                dalex.ConnectingString = connectionString;
                 dalex.StoredProcedureName = cmd.CommandText;
                 dalex.Source = "GetAllEmployee";
 
